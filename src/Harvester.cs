@@ -134,6 +134,7 @@ public class Harvester : MonoBehaviour
             Unit.cap[i] = 0;
             Side.credits[Unit.side[i]] += 150;
             Side.sandfiltred[Unit.side[i]] += 150;
+            Side.creditsextracted[Unit.side[i]] += 150;
 
             SearchResourcesInRange(i, 20);
         }

@@ -180,9 +180,9 @@ public class Main : MonoBehaviour {
 	// the per-mission arrays below.
 	UnityEngine.Object[] map = Resources.LoadAll("Maps/",typeof(Texture2D));//folder with all textures of levels
 			
-	underconstruction = new bool[map.Length];
+	underconstruction = new bool[planetname.Length];
 		
-	planetmissionids = new int[map.Length][];
+	planetmissionids = new int[planetname.Length][];
 	missionplanet = new int[map.Length];
 	missionpassed = new bool[map.Length];
 	missionavindemo = new bool[map.Length];

@@ -4,6 +4,7 @@ public class Menu : MonoBehaviour
 {
     public bool gamemenu;
     public static int mode;
+    public static class Mode { public const int Gameplay = 0; }
     string selectedmap = string.Empty;
     int editmode;
     int editunitrot = 1;
