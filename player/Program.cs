@@ -37,7 +37,7 @@ public static class Program
 	}
 
 	// The checkout's src/, found from the working folder or the program's own.
-	static string FindDataPath()
+	public static string FindDataPath()
 	{
 		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 			for (var d = new DirectoryInfo(start); d != null; d = d.Parent)

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// The game keeps its state in statics, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts a scene as player/ does, with the saves in a new temporary folder, and drives it with the
+/// player's own input commands.
+/// </summary>
+static class Harness
+{
+	public static string saves;
+
+	public static void Start(string scene, string dataPath = null)
+	{
+		// What a new process has.
+		Main.demoversion = false;
+		Game.maptexture = null;
+		Time.timeScale = 1;
+		Host.quit = false;
+		Host.exceptions = 0;
+		Application.dataPath = dataPath ?? Program.FindDataPath();
+		saves = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = Path.Combine(saves, "Game");
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Host.sceneBuilder = Scenes.Build;
+		Host.Load(scene);
+		Host.Frame();
+	}
+
+	// Lines of player input: click X Y, rdrag X1 Y1 X2 Y2, key NAME, hold NAME N, wait N.
+	public static void Do(string commands)
+	{
+		foreach (string line in commands.Split('\n'))
+		{
+			string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length > 0) Program.Run(w);
+		}
+	}
+
+	// The first control of the last frame whose text holds the given text.
+	public static DrawItem Drawn(string text, string kind = null)
+	{
+		return GUI.drawn.FirstOrDefault(d => d.text != null && d.text.Contains(text) && (kind == null || d.kind == kind));
+	}
+
+	// Clicks the middle of the button showing the text.
+	public static void Click(string text)
+	{
+		DrawItem b = Drawn(text, "Button");
+		if (b == null) throw new InvalidOperationException("No button " + text + " in " + string.Join(" | ", GUI.drawn.Select(d => d.text)));
+		Do("click " + (b.rect.x + b.rect.width / 2) + " " + (b.rect.y + b.rect.height / 2));
+	}
+}
