@@ -2,8 +2,8 @@
 // runs frames through the stand-in engine as standard input asks, one command a line:
 //   click X Y             left press at GUI point X, Y (from the top left), released the next frame
 //   rdrag X1 Y1 X2 Y2     right button down at the first point, moved to the second, up
-//   key NAME              a KeyCode name for one frame
-//   hold NAME N           a key held N frames
+//   key NAME              a KeyCode name for one frame, released the next
+//   hold NAME N           a key held N frames, released the next
 //   wait N                N frames
 //   screen                print the last frame's GUI draw list (kind, rect, text) and the 3D labels
 // The run ends at Application.Quit or at the end of input.
@@ -64,7 +64,7 @@ public static class Program
 			case "hold":
 				var k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
 				Input.SetKey(k, true); Frames(w[0] == "hold" ? int.Parse(w[2]) : 1);
-				Input.SetKey(k, false);
+				Input.SetKey(k, false); Frames(1);
 				break;
 			case "wait":
 				Frames(int.Parse(w[1]));
