@@ -14,7 +14,7 @@ public class Radar : MonoBehaviour
 			for (int x = 0; x < Map.size; x++) 
 			{
 				// The map texture is flipped vertically to fill the minimap.
-				Color c = Game.maptexture.GetPixel (x,Map.size-y);
+				Color c = Game.maptexture.GetPixel (x,Map.size-1-y);
 				rtex.SetPixel(x,y, c);
 			}
 		}
