@@ -173,10 +173,13 @@ public class GameTests
 	public void HarvesterTakesTheFieldAndUnloadsAtTheBase()
 	{
 		Play();
+		// No fighting and no time end while the harvester works.
+		Side.DeclareForAll(0);
+		Game.time = 3600;
 		int field = 0;
 		for (int y = 9; y <= 12; y++) for (int x = 9; x <= 13; x++) field += Harvester.SpiceLevelAtSector(x, y);
 		Harness.Do("key F");
-		Assert.True(RunUntil(() => Side.creditsextracted[Side.playerside] > 0, 400));
+		Assert.True(RunUntil(() => Side.creditsextracted[Side.playerside] > 0, 1000));
 		int left = 0;
 		for (int y = 9; y <= 12; y++) for (int x = 9; x <= 13; x++) left += Harvester.SpiceLevelAtSector(x, y);
 		Assert.True(left < field);

@@ -19,6 +19,9 @@ static class Harness
 		// What a new process has.
 		Main.demoversion = false;
 		Game.maptexture = null;
+		Settings._language = 0;
+		Cam.campos = Vector3.zero;
+		UnityEngine.Random.seed = 1;
 		Time.timeScale = 1;
 		Host.quit = false;
 		Host.exceptions = 0;

@@ -24,8 +24,6 @@ public class ToolTests
 	// The Game scene with the goals message answered.
 	static void StartGame(string dataPath = null)
 	{
-		// As a new process has it: the camera height is kept over scenes and moves the view.
-		Cam.campos = Vector3.zero;
 		Harness.Start("Game", dataPath);
 		Harness.Do("wait 2");
 		Harness.Click("Ok");
