@@ -6,21 +6,14 @@ using Xunit;
 
 public class GameTests
 {
-	// The GUI point (from the top left) where the camera shows a world point.
-	static string At(Vector3 w)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(w);
-		return (int)p.x + " " + (int)(Screen.height - p.y);
-	}
-
 	static string AtUnit(int i)
 	{
-		return At(Unit.bodytf[i].position);
+		return Harness.At(Unit.bodytf[i].position);
 	}
 
 	static string AtCell(int x, int y)
 	{
-		return At(new Vector3(x, y, Map.GetHeight(x, y)));
+		return Harness.At(new Vector3(x, y, Map.GetHeight(x, y)));
 	}
 
 	// The Game scene with a map as the menu chooses it, goals message still open.
@@ -31,14 +24,6 @@ public class GameTests
 		Game.mapname = name;
 		Host.Load("Game");
 		Harness.Do("wait 2");
-	}
-
-	// The ZTest fallback, past the goals message.
-	static void Play()
-	{
-		Harness.Start("Game");
-		Harness.Do("wait 1");
-		Harness.Click("Ok");
 	}
 
 	static bool RunUntil(Func<bool> done, int frames)
@@ -81,7 +66,7 @@ public class GameTests
 	[Fact]
 	public void HudTimerTogglesSpeedAndTheCreditsCornerShowsTheGoals()
 	{
-		Play();
+		Harness.Play();
 		Assert.Equal("ZTest", Game.mapname);
 		Assert.NotNull(Harness.Drawn(">800<", "Label"));
 		Assert.NotNull(Harness.Drawn(">04:5", "Label"));
@@ -104,7 +89,7 @@ public class GameTests
 	[Fact]
 	public void CameraPansTurnsTiltsAndTheModeButtonsSetIt()
 	{
-		Play();
+		Harness.Play();
 		float x = Cam.campos.x;
 		Harness.Do("hold LeftArrow 10");
 		Assert.Equal(x - 3, Cam.campos.x, 2);
@@ -128,7 +113,7 @@ public class GameTests
 	[Fact]
 	public void ClickTogglesAnOwnUnitAndARightDragSelectsABox()
 	{
-		Play();
+		Harness.Play();
 		Harness.Do("click " + AtUnit(0));
 		Assert.True(Unit.sel[0]);
 		Assert.Equal(0, Sel.selectid);
@@ -172,7 +157,7 @@ public class GameTests
 	[Fact]
 	public void HarvesterTakesTheFieldAndUnloadsAtTheBase()
 	{
-		Play();
+		Harness.Play();
 		// No fighting and no time end while the harvester works.
 		Side.DeclareForAll(0);
 		Game.time = 3600;
@@ -190,7 +175,7 @@ public class GameTests
 	[Fact]
 	public void BaseBuildsASmallTankAndCancelPaysBack()
 	{
-		Play();
+		Harness.Play();
 		Harness.Do("click " + AtUnit(1));
 		Assert.Equal(1, Sel.selectid);
 		int built = Side.globalbuild[Side.playerside];
@@ -214,7 +199,7 @@ public class GameTests
 	[Fact]
 	public void ArmedUnitsShootAnEnemyDead()
 	{
-		Play();
+		Harness.Play();
 		int enemy = Unit.Add(14, 4, 0, 0, 5);
 		var kinds = new bool[4];
 		bool dead = RunUntil(() =>
@@ -233,7 +218,7 @@ public class GameTests
 	[Fact]
 	public void AttackWavesSendEnemiesAtThePlayerMoreOverTime()
 	{
-		Play();
+		Harness.Play();
 		Game.time = 1200;
 		Harness.Do("wait 1");
 		Assert.Equal(10, Game.howatack);
@@ -298,7 +283,7 @@ public class GameTests
 	[Fact]
 	public void TimeEndWithTooFewCreditsFails()
 	{
-		Play();
+		Harness.Play();
 		Game.time = 1;
 		Harness.Do("wait 60");
 		Assert.False(Statistics.pass);
@@ -310,7 +295,7 @@ public class GameTests
 	[Fact]
 	public void NoPlayerUnitsLeftIsDefeat()
 	{
-		Play();
+		Harness.Play();
 		Statistics.pass = true;
 		foreach (int i in Ids(Side.playerside)) Unit.Damage(i, 1);
 		Harness.Do("wait 2");
@@ -323,7 +308,7 @@ public class GameTests
 	[Fact]
 	public void NoEnemyUnitsLeftRunsAtSpeed99()
 	{
-		Play();
+		Harness.Play();
 		Harness.Do("wait 2");
 		Assert.Equal(1, Time.timeScale);
 		for (int s = 0; s < 8; s++) if (s != Side.playerside) foreach (int i in Ids(s)) Unit.Damage(i, 1);
@@ -335,7 +320,7 @@ public class GameTests
 	[Fact]
 	public void MinimapShowsTheMapNorthUp()
 	{
-		Play();
+		Harness.Play();
 		Harness.Do("wait 130");
 		Assert.Contains(GUI.drawn, d => d.kind == "DrawTexture" && d.rect.y == 720 && Math.Abs(d.rect.height + 1280 / 6f) < 0.1f);
 		for (int y = 0; y < Map.size; y++)
@@ -350,7 +335,7 @@ public class GameTests
 		Settings._soundlevel = 0; // as a new process has it
 		AudioListener.volume = 1;
 		AudioListener.pause = false;
-		Play();
+		Harness.Play();
 		float level = Settings.soundlevel;
 		Harness.Do("click 100 50");
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip.name == "click" && s.isPlaying);
@@ -391,7 +376,7 @@ public class GameTests
 		GameObject sky = GameObject.Find("Sky");
 		Assert.Equal(Camera.main.transform.position, sky.transform.position);
 		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<ParticleEmitter>().Count(e => e.transform.parent == sky.transform));
-		Play();
+		Harness.Play();
 		foreach (string name in new[] { "Truck Particles", "Lazer Particles", "Rocket Particles", "Hit Particles", "Cursor Particles", "Selection rect AB" })
 			Assert.NotNull(GameObject.Find(name));
 		Harness.Do("click " + AtUnit(0) + "\nclick " + AtCell(9, 8));
@@ -487,7 +472,7 @@ public class GameTests
 	[Fact]
 	public void LoadedHarvesterUnloadsBelowTheBaseFor150()
 	{
-		Play();
+		Harness.Play();
 		int h = Unit.Add(5, 7, 0, 10, Side.playerside);
 		Harness.Do("wait 30");
 		Assert.Equal(800, Side.credits[Side.playerside]);
@@ -503,7 +488,7 @@ public class GameTests
 	[Fact]
 	public void ShotDamageFallsOffWithDistanceFromTheBody()
 	{
-		Play();
+		Harness.Play();
 		Vector3 c = Unit.bodytf[1].position;
 		float[] hit = new float[3];
 		float[] off = { 0, 1.5f, 3 };

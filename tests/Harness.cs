@@ -34,6 +34,21 @@ static class Harness
 		Host.Frame();
 	}
 
+	// The Game scene (ZTest unless a map is chosen) past its goals message.
+	public static void Play(string dataPath = null)
+	{
+		Start("Game", dataPath);
+		Do("wait 1");
+		Click("Ok");
+	}
+
+	// The GUI point (from the top left) where the camera shows a world point.
+	public static string At(Vector3 w)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(w);
+		return (int)p.x + " " + (int)(Screen.height - p.y);
+	}
+
 	// Lines of player input: click X Y, rdrag X1 Y1 X2 Y2, key NAME, hold NAME N, wait N.
 	public static void Do(string commands)
 	{

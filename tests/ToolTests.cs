@@ -17,16 +17,7 @@ public class ToolTests
 
 	static void ClickCell(int x, int y)
 	{
-		Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, y, Map.GetHeight(x, y)));
-		Harness.Do("click " + (int)p.x + " " + (int)(Screen.height - p.y));
-	}
-
-	// The Game scene with the goals message answered.
-	static void StartGame(string dataPath = null)
-	{
-		Harness.Start("Game", dataPath);
-		Harness.Do("wait 2");
-		Harness.Click("Ok");
+		Harness.Do("click " + Harness.At(new Vector3(x, y, Map.GetHeight(x, y))));
 	}
 
 	// The top menu icon, then Settings, then Map Editor.
@@ -47,7 +38,7 @@ public class ToolTests
 	[Fact]
 	public void GameMenuShowsHelpInChosenLanguageAndLeavesMissionForMenu()
 	{
-		StartGame();
+		Harness.Play();
 		Harness.Do("click 731 60");
 		Assert.Equal(7, Menu.mode);
 		Assert.Equal(0, Time.timeScale);
@@ -79,7 +70,7 @@ public class ToolTests
 	[Fact]
 	public void GameMenuRefusesMapEditorInDemo()
 	{
-		StartGame();
+		Harness.Play();
 		Main.demoversion = true;
 		OpenEditorFromGameMenu();
 		Assert.Equal(20, Menu.mode);
@@ -97,7 +88,7 @@ public class ToolTests
 			Directory.CreateDirectory(maps);
 			foreach (string f in Directory.GetFiles(Path.Combine(Program.FindDataPath(), "Resources", "Maps"), "*.png"))
 				File.Copy(f, Path.Combine(maps, Path.GetFileName(f)));
-			StartGame(data);
+			Harness.Play(data);
 			OpenEditorFromGameMenu();
 			Assert.Equal(10, Menu.mode);
 			Assert.Equal(0, PngMap.grtype(8, 6));
@@ -122,7 +113,7 @@ public class ToolTests
 	[Fact]
 	public void EditorPlacesUnitOfChosenTypeSideAndFacing()
 	{
-		StartGame();
+		Harness.Play();
 		Harness.Do("key E");
 		Slot(1005);
 		Slot(0);
@@ -139,7 +130,7 @@ public class ToolTests
 	[Fact]
 	public void EditorSavesUserMapsThatLoadPageDeletesAndLoads()
 	{
-		StartGame();
+		Harness.Play();
 		Harness.Do("key E");
 		Slot(1008);
 		Slot(10);
@@ -169,7 +160,7 @@ public class ToolTests
 	[Fact]
 	public void DebugKeysToggleConsoleAndStepSpeed()
 	{
-		StartGame();
+		Harness.Play();
 		Log.showconsole = false;
 		Log.showidmap = false;
 		Harness.Do("key D\nkey M\nwait 1");
@@ -188,7 +179,7 @@ public class ToolTests
 	[Fact]
 	public void GridKeyInvertsTheTileSheetsGridLines()
 	{
-		StartGame();
+		Harness.Play();
 		var tiles = (Texture2D)UnityEngine.Object.FindObjectsOfType<Game>()[0].groundmaterial.mainTexture;
 		Color before = tiles.GetPixel(1, 1);
 		Harness.Do("key G");
@@ -200,7 +191,7 @@ public class ToolTests
 	[Fact]
 	public void EditorValueDialogWritesStartMoneyIntoMapData()
 	{
-		StartGame();
+		Harness.Play();
 		int money = Game.startmoney;
 		Harness.Do("key E");
 		Slot(1004);
@@ -265,7 +256,7 @@ public class ToolTests
 	[Fact]
 	public void HelpTextSplitsAtTagsWithLineBreaksAndHeaders()
 	{
-		StartGame();
+		Harness.Play();
 		Help.UnpackText("<HEADER>Title</>\r\n<TEXT fontsize=30>one<BR>two</><TEXT>three</>");
 		Help.show = true;
 		Harness.Do("wait 1");
@@ -278,7 +269,7 @@ public class ToolTests
 	[Fact]
 	public void StatisticsLeaveOutEmptySidesAndScaleBarsToLargest()
 	{
-		StartGame();
+		Harness.Play();
 		Array.Clear(Side.units, 0, Side.maxsides);
 		Array.Clear(Side.credits, 0, Side.maxsides);
 		Array.Clear(Side.unitsdead, 0, Side.maxsides);
@@ -302,7 +293,7 @@ public class ToolTests
 	[Fact]
 	public void MapHeightInterpolatesInsideEachTriangleAndIsNaNOutside()
 	{
-		StartGame();
+		Harness.Play();
 		Map.SetHeight(2, 3, 1);
 		Map.SetHeight(3, 3, 0);
 		Map.SetHeight(2, 4, 0);
@@ -315,7 +306,7 @@ public class ToolTests
 	[Fact]
 	public void MapBytesRoundTripAndOtherSizeThrows()
 	{
-		StartGame();
+		Harness.Play();
 		Map.SetTile(5, 5, 7, 2);
 		Map.SetHeight(5, 5, 1.5f);
 		byte[] saved = Map.AsByteArray();
@@ -338,7 +329,7 @@ public class ToolTests
 	[Fact]
 	public void SetDataWritesLowNibblesThatGetDataReads()
 	{
-		StartGame();
+		Harness.Play();
 		Texture2D t = Game.maptexture;
 		t.SetPixel(6, t.height - 1, new Color32(0x35, 0x77, 0x50, 0xC0));
 		Menu.SetData(t, 6, 0xA7);
