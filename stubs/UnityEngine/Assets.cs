@@ -89,7 +89,6 @@ namespace UnityEngine
 	{
 		public byte[] bytes { get; private set; }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-		public TextAsset(string text) { bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] data) { bytes = data; }
 	}
 

@@ -195,7 +195,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000;
 		public int cullingMask = -1;
 
 		// The host's camera: the first one made that still stands.
