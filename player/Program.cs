@@ -1,9 +1,9 @@
-// Stands in for the Unity player: starts a scene (Menu unless an argument names another), then
-// runs frames through the stand-in engine as standard input asks, one command a line:
+// Stands in for the Unity player: starts the first scene, Menu, and loads the scene an argument
+// names, then runs frames through the stand-in engine as standard input asks, one command a line:
 //   click X Y             left press at GUI point X, Y (from the top left), released the next frame
 //   rdrag X1 Y1 X2 Y2     right button down at the first point, moved to the second, up
-//   key NAME              a KeyCode name for one frame, released the next
-//   hold NAME N           a key held N frames, released the next
+//   key NAME              a KeyCode name for one frame, released the next (NAME+NAME: keys together)
+//   hold NAME N           a key held N frames, released the next (NAME+NAME: keys together)
 //   wait N                N frames
 //   screen                print the last frame's GUI draw list (kind, rect, text) and the 3D labels
 // The run ends at Application.Quit or at the end of input.
@@ -20,9 +20,7 @@ public static class Program
 		string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 		Application.persistentDataPath = Path.Combine(home, ".config", "unity3d", "Lantern Cove", "Game");
 		Directory.CreateDirectory(Application.persistentDataPath);
-		Host.sceneBuilder = Scenes.Build;
-		Host.Load(args.Length > 0 ? args[0] : "Menu");
-		Host.Frame();
+		Start(args.Length > 0 ? args[0] : "Menu");
 		string line;
 		while (!Host.quit && (line = Console.ReadLine()) != null)
 		{
@@ -45,6 +43,18 @@ public static class Program
 		return Path.Combine(Directory.GetCurrentDirectory(), "src");
 	}
 
+	// As the Unity player: the first scene is Menu, whose Main reads the install path (the demo) at
+	// the end of its first frame; a scene named on the command line is loaded after that.
+	public static void Start(string scene)
+	{
+		Host.sceneBuilder = Scenes.Build;
+		Host.Load("Menu");
+		Host.Frame();
+		if (scene == "Menu") return;
+		Application.LoadLevel(scene);
+		Frames(2);
+	}
+
 	public static void Run(string[] w)
 	{
 		switch (w[0])
@@ -62,9 +72,11 @@ public static class Program
 				break;
 			case "key":
 			case "hold":
-				var k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
-				Input.SetKey(k, true); Frames(w[0] == "hold" ? int.Parse(w[2]) : 1);
-				Input.SetKey(k, false); Frames(1);
+				KeyCode[] keys = Array.ConvertAll(w[1].Split('+'), k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true));
+				foreach (KeyCode k in keys) Input.SetKey(k, true);
+				Frames(w[0] == "hold" ? int.Parse(w[2]) : 1);
+				foreach (KeyCode k in keys) Input.SetKey(k, false);
+				Frames(1);
 				break;
 			case "wait":
 				Frames(int.Parse(w[1]));

@@ -93,9 +93,7 @@ public class GameTests
 		float x = Cam.campos.x;
 		Harness.Do("hold LeftArrow 10");
 		Assert.Equal(x - 3, Cam.campos.x, 2);
-		Input.SetKey(KeyCode.RightControl, true);
-		Harness.Do("hold LeftArrow 10\nhold DownArrow 10");
-		Input.SetKey(KeyCode.RightControl, false);
+		Harness.Do("hold RightControl+LeftArrow 10\nhold RightControl+DownArrow 10");
 		Assert.Equal(-30, Cam.camrot.x, 2);
 		Assert.Equal(35, Cam.camrot.y, 2);
 		Harness.Do("click 548 60");

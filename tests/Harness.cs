@@ -7,7 +7,7 @@ using UnityEngine;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts a scene as player/ does, with the saves in a new temporary folder, and drives it with the
+/// Starts a scene as player/ does (through Menu), with the saves in a new temporary folder, and drives it with the
 /// player's own input commands.
 /// </summary>
 static class Harness
@@ -29,9 +29,16 @@ static class Harness
 		saves = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = Path.Combine(saves, "Game");
 		Directory.CreateDirectory(Application.persistentDataPath);
-		Host.sceneBuilder = Scenes.Build;
-		Host.Load(scene);
-		Host.Frame();
+		Program.Start(scene);
+	}
+
+	// An install path whose last folder has the given name and holds the checkout's src/.
+	public static string DemoPath(string name)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-install-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Directory.CreateSymbolicLink(Path.Combine(dir, name), Program.FindDataPath());
+		return Path.Combine(dir, name);
 	}
 
 	// The Game scene (ZTest unless a map is chosen) past its goals message.

@@ -39,14 +39,6 @@ public class MenuTests
 		Harness.Do("wait 3");
 	}
 
-	static string DemoPath(string name)
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-install-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Directory.CreateSymbolicLink(Path.Combine(dir, name), Program.FindDataPath());
-		return Path.Combine(dir, name);
-	}
-
 	[Fact]
 	public void MissionMapListsEachBodysMissions()
 	{
@@ -204,7 +196,7 @@ public class MenuTests
 	[Fact]
 	public void DemoOpensStoreLinkAndLocksDemoFlaggedMission()
 	{
-		Harness.Start("Menu", DemoPath("Demo"));
+		Harness.Start("Menu", Harness.DemoPath("Demo"));
 		Harness.Do("wait 3");
 		Assert.True(Main.demoversion);
 		var output = new StringWriter();
@@ -347,7 +339,7 @@ public class MenuTests
 	[InlineData("LITE")]
 	public void OtherDemoSpellingsMakeTheDemo(string folder)
 	{
-		Harness.Start("Menu", DemoPath(folder));
+		Harness.Start("Menu", Harness.DemoPath(folder));
 		Harness.Do("wait 3");
 		Assert.True(Main.demoversion);
 		Assert.NotNull(Harness.Drawn(Text.get(33), "Button"));
@@ -357,7 +349,7 @@ public class MenuTests
 	[Fact]
 	public void DemoForcesNormalQualityOverSavedOneAndRefusesGraphicsSettings()
 	{
-		Harness.Start("Menu", DemoPath("Demo"));
+		Harness.Start("Menu", Harness.DemoPath("Demo"));
 		Settings.graphicsquality = 5;
 		Settings.Save();
 		Restart();

@@ -70,8 +70,8 @@ public class ToolTests
 	[Fact]
 	public void GameMenuRefusesMapEditorInDemo()
 	{
-		Harness.Play();
-		Main.demoversion = true;
+		Harness.Play(Harness.DemoPath("Demo"));
+		Assert.True(Main.demoversion);
 		OpenEditorFromGameMenu();
 		Assert.Equal(20, Menu.mode);
 		Assert.NotNull(Harness.Drawn(Text.get(31), "Label"));

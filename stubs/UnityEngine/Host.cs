@@ -88,11 +88,12 @@ namespace UnityEngine
 		{
 			if ((object)obj == null || obj.destroyed) return;
 			obj.destroyed = true;
+			// Compared as objects: the overloaded == already takes a destroyed object for null.
 			var go = obj as GameObject;
-			if (go != null) { foreach (var c in go.components) c.destroyed = true; objects.Remove(go); }
+			if ((object)go != null) { foreach (var c in go.components) c.destroyed = true; objects.Remove(go); }
 			var b = obj as MonoBehaviour;
-			if (b != null) behaviours.Remove(b);
-			if (go != null) behaviours.RemoveAll(x => x.gameObject == go);
+			if ((object)b != null) behaviours.Remove(b);
+			if ((object)go != null) behaviours.RemoveAll(x => ReferenceEquals(x.gameObject, go));
 		}
 
 		internal static void DestroyLater(Object obj, float t) { later.Add(new KeyValuePair<Object, float>(obj, t)); }
