@@ -47,6 +47,7 @@ public class Game : MonoBehaviour
 
         // reset statistics
         Side.ResetSidesStatistics();
+        Statistics.pass = false;
 
         // fore start money
         Side.credits[Side.playerside] = startmoney;

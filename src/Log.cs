@@ -131,9 +131,6 @@ public class Log : MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.G))
 		{
 			Map.GridInvert(0);
-			// Grid shading is reset first and applied again only when it was on, and the flag then
-			// flips.
-			if(grid)Map.GridInvert(0.2f);
 
 			grid=!grid;
 		}

@@ -832,10 +832,7 @@ public class Menu : MonoBehaviour
                 // Save to freemap dir
                 if (Button(10, 55))
                 {
-                    Texture2D lod = (Texture2D)Resources.Load("Maps/" + Game.mapname);
-                    // Both saves write the map asset as it was loaded from Resources, not
-                    // Game.maptexture, so edits made since loading are not included.
-                    string name = PngMap.SaveInFreeSocket(lod, "usermap.png");
+                    string name = PngMap.SaveInFreeSocket(Game.maptexture, "usermap.png");
                     message = "Map saved in file:\r\n<size=" + a16 * 0.8f + ">" + name + "</size>";
                     mode = 20;
                     but1lab = "Ok";
@@ -844,8 +841,7 @@ public class Menu : MonoBehaviour
                 // Save to Data dir
                 if (Button(11, 55))
                 {
-                    Texture2D lod = (Texture2D)Resources.Load("Maps/" + Game.mapname);
-                    PngMap.SaveAs(lod, "coustommap.png");
+                    PngMap.SaveAs(Game.maptexture, "coustommap.png");
                     message = "Map saved in file:\r\n<size=" + a16 * 0.8f + ">" + Data.GetDataPath("coustommap.png") + "</size>";
                     mode = 20;
                     but1lab = "Ok";

@@ -30,6 +30,7 @@ public class Settings : MonoBehaviour
 	{
 		if(Application.systemLanguage.ToString()=="Russian"){Settings.language=1;}
 		Settings.graphicsquality=3;
+		Settings.soundlevel=1;
 		if(Main.demoversion){Settings.graphicsquality=2;}
 		Save();
 	}

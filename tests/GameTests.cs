@@ -52,7 +52,7 @@ public class GameTests
 		Assert.Equal(4, Side.units[1]);
 		Assert.Equal(800, Side.credits[Side.playerside]);
 		Assert.Equal(1000, Game.passtake);
-		Assert.Equal(360, Game.time);
+		Assert.Equal(1200, Game.time);
 		Assert.InRange(Cam.campos.x, 24, 26);
 		Assert.Equal(0, Time.timeScale);
 		Assert.NotNull(Harness.Drawn("collect resources: 1000", "Label"));
@@ -216,9 +216,8 @@ public class GameTests
 	[Fact]
 	public void AttackWavesSendEnemiesAtThePlayerMoreOverTime()
 	{
-		Harness.Play();
-		Game.time = 1200;
-		Harness.Do("wait 1");
+		StartMap("Landing");
+		Harness.Click("Ok");
 		Assert.Equal(10, Game.howatack);
 		Assert.Equal(30, Game.atacktimedelay);
 		Harness.Do("key F");
@@ -262,6 +261,13 @@ public class GameTests
 		Harness.Click(Text.get(42));
 		Harness.Do("wait 1");
 		Assert.Equal("Menu", Host.scene);
+		// The next mission's statistics do not carry the pass.
+		Game.maptexture = (Texture2D)Resources.Load("Maps/Crater");
+		Game.mapname = "Crater";
+		Host.Load("Game");
+		Harness.Do("wait 1\nkey S");
+		Assert.Equal(60, Menu.mode);
+		Assert.False(Main.missionpassed[Array.IndexOf(Main.missionname, "Crater")]);
 		Assert.Equal(0, Host.exceptions);
 	}
 
@@ -330,11 +336,7 @@ public class GameTests
 	[Fact]
 	public void ShotSoundsKeepTheirIntervalAndClicksAndVolumeSound()
 	{
-		Settings._soundlevel = 0; // as a new process has it
-		AudioListener.volume = 1;
-		AudioListener.pause = false;
 		Harness.Play();
-		float level = Settings.soundlevel;
 		Harness.Do("click 100 50");
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.clip.name == "click" && s.isPlaying);
 		Harness.Do("click 100 50");
@@ -356,13 +358,14 @@ public class GameTests
 			for (int j = 1; j < times[k].Count; j++) Assert.True(times[k][j] - times[k][j - 1] > Audio.soundrep[k] - 0.001f);
 		Harness.Do("click 731 60\nwait 1");
 		Assert.Equal(7, Menu.mode);
+		// Full sound steps over to 0, which pauses, then up by a quarter.
 		Harness.Do("click 760 266");
-		Assert.Equal(level + 0.25f, Settings.soundlevel);
-		Assert.Equal(Settings.soundlevel, AudioListener.volume);
-		Assert.False(AudioListener.pause);
-		Harness.Do("click 760 266\nclick 760 266\nclick 760 266\nclick 760 266");
 		Assert.Equal(0, AudioListener.volume);
 		Assert.True(AudioListener.pause);
+		Harness.Do("click 760 266");
+		Assert.Equal(0.25f, Settings.soundlevel);
+		Assert.Equal(0.25f, AudioListener.volume);
+		Assert.False(AudioListener.pause);
 		Assert.Equal(0, Host.exceptions);
 	}
 

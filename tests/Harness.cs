@@ -20,6 +20,9 @@ static class Harness
 		Main.demoversion = false;
 		Game.maptexture = null;
 		Settings._language = 0;
+		Settings._soundlevel = 0;
+		AudioListener.volume = 1;
+		AudioListener.pause = false;
 		Cam.campos = Vector3.zero;
 		UnityEngine.Random.seed = 1;
 		Time.timeScale = 1;

@@ -161,6 +161,11 @@ public class MenuTests
 	{
 		Harness.Start("Menu");
 		Harness.Do("wait 3");
+		// A first start has full sound, and the next start plays.
+		Assert.Equal(1f, Settings.soundlevel);
+		Restart();
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.False(AudioListener.pause);
 		Settings.soundlevel = 0;
 		Settings.graphicsquality = 3;
 		Harness.Click("Game Settngs");

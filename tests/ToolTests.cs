@@ -131,7 +131,16 @@ public class ToolTests
 	public void EditorSavesUserMapsThatLoadPageDeletesAndLoads()
 	{
 		Harness.Play();
+		int money = Game.startmoney;
 		Harness.Do("key E");
+		// A painted water cell and 100 more start money go into the saved map.
+		Slot(1003);
+		Slot(5);
+		ClickCell(8, 6);
+		Slot(1004);
+		Slot(3);
+		Harness.Click("+100");
+		Harness.Click("Ok");
 		Slot(1008);
 		Slot(10);
 		Harness.Click("Ok");
@@ -140,6 +149,10 @@ public class ToolTests
 		Harness.Click("Ok");
 		Assert.True(File.Exists(Path.Combine(Harness.saves, "usermap0.png")));
 		Assert.True(File.Exists(Path.Combine(Harness.saves, "usermap1.png")));
+		var saved = new Texture2D(2, 2);
+		saved.LoadImage(File.ReadAllBytes(Path.Combine(Harness.saves, "usermap1.png")));
+		Assert.Equal(Game.maptexture.GetPixel(8, Map.size - 1 - 6), saved.GetPixel(8, Map.size - 1 - 6));
+		Assert.Equal((money + 100) / 100, PngMap.GetData(saved, 6));
 		Harness.Click(Text.get(20));
 		Slot(9);
 		Assert.Equal(19, Menu.mode);
@@ -154,6 +167,14 @@ public class ToolTests
 		Assert.Equal("Game", Host.scene);
 		Assert.Equal("usermap1.png", Game.mapname);
 		Harness.Click("Ok");
+		// The loaded map saves again.
+		Harness.Do("key E");
+		Slot(1008);
+		Slot(11);
+		Harness.Click("Ok");
+		saved.LoadImage(File.ReadAllBytes(Path.Combine(Harness.saves, "coustommap.png")));
+		Assert.Equal(219, PngMap.grtype(8, 6));
+		Assert.Equal(Game.maptexture.GetPixel(8, Map.size - 1 - 6), saved.GetPixel(8, Map.size - 1 - 6));
 		Assert.Equal(0, Host.exceptions);
 	}
 
@@ -185,6 +206,8 @@ public class ToolTests
 		Harness.Do("key G");
 		Assert.Equal(Color.white - before, tiles.GetPixel(1, 1));
 		Assert.Equal(before, tiles.GetPixel(2, 2));
+		Harness.Do("key G");
+		Assert.Equal(before, tiles.GetPixel(1, 1));
 		Assert.Equal(0, Host.exceptions);
 	}
 
