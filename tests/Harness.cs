@@ -7,8 +7,8 @@ using UnityEngine;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts a scene as player/ does (through Menu), with the saves in a new temporary folder, and drives it with the
-/// player's own input commands.
+/// Starts a scene as player/ does (through Menu), with the saves in a new temporary folder, and
+/// drives it with the player's own input commands.
 /// </summary>
 static class Harness
 {
