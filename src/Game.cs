@@ -169,7 +169,7 @@ public class Game : MonoBehaviour
         }
 
         // level is won ( kind of draw ;) )
-        if (time - Time.timeSinceLevelLoad < 0)
+        else if (time - Time.timeSinceLevelLoad < 0)
         {
             // Passes only with at least passtake credits, 1000 by default, when the timer ends.
             if (Side.credits[Side.playerside] >= passtake)

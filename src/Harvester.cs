@@ -129,7 +129,7 @@ public class Harvester : MonoBehaviour
 
         // Unloads when a base-type unit is 3 rows back and any cargo is held. The pay is a flat
         // 150 whatever the load.
-        if (TypeOfUnit(Unit.mapx[i], Unit.mapy[i] - 3) == Unit.basetype && Unit.cap[i] > 0) // build on the field
+        if (Unit.mapy[i] >= 3 && TypeOfUnit(Unit.mapx[i], Unit.mapy[i] - 3) == Unit.basetype && Unit.cap[i] > 0) // build on the field
         {
             Unit.cap[i] = 0;
             Side.credits[Unit.side[i]] += 150;

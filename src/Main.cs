@@ -283,6 +283,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 	int maxl = 0;
 	int pl = 0;
 	int dm = 0;
+	int one = 0;//the last mission counted, the only one when maxl is 1
 	for(int m = 0; m < missionplanet.Length; m++){
 		if(missionplanet[m] < planetname.Length){
 		// With the view collapsed, a planet also counts its moons' missions. For example, Eix (1)
@@ -290,6 +291,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 		// from being indexed with 255.
 		if(missionplanet[m] == planetid || (planetparent[missionplanet[m]] == planetid && !expandview)){
 			maxl++;
+			one = m;
 			if(missionpassed[m]){
 				pl++;
 			}
@@ -302,11 +304,11 @@ string MakePlanetLabel(int planetid, bool expandview){
 	
 	if(maxl == 1){//one mission on a planet
 		if(demoversion && dm == maxl){
-				label += "\r\n<color=red><size=16>" + missionname[planetmissionids[planetid][0]] + " " + Text.get(35) +"</size></color>";
-		}else if(missionpassed[planetmissionids[planetid][0]]){
-			label += "\r\n<color=green><size=16>" + missionname[planetmissionids[planetid][0]] + " " + Text.get(4) + "</size></color>";
+				label += "\r\n<color=red><size=16>" + missionname[one] + " " + Text.get(35) +"</size></color>";
+		}else if(missionpassed[one]){
+			label += "\r\n<color=green><size=16>" + missionname[one] + " " + Text.get(4) + "</size></color>";
 		}else{
-			label += "\r\n<color=#D0D0D0F0><size=16>" + missionname[planetmissionids[planetid][0]] + "</size></color>";
+			label += "\r\n<color=#D0D0D0F0><size=16>" + missionname[one] + "</size></color>";
 		}
 	}else if(maxl > 1){//planet with several missions and santillites
 		if(demoversion && dm == maxl){

@@ -50,7 +50,7 @@ public class Map:MonoBehaviour
         }
         // Tile images are assumed to form a 16 by 16 grid in the texture.
         tilesintexside=16;
-        tex=(Texture2D)material.GetTexture(0);
+        tex=(Texture2D)material.mainTexture;
     }
     public static void Hide()
     {
@@ -254,6 +254,15 @@ public class Map:MonoBehaviour
     /// </summary>
     public static void Make(int mapsize)//creates a new flat map with tiletype image 0
     {
+        // The sectors of an earlier map are removed with their meshes.
+        for (int ys=0;ys<sectors;ys++)
+        {
+            for (int xs=0;xs<sectors;xs++)
+            {
+                Destroy(sector[xs,ys]);
+                Destroy(mesh[xs,ys]);
+            }
+        }
         size=mapsize;
         sectors=size/sectorsize;
         heightmap=new float[size+1,size+1];
@@ -317,6 +326,9 @@ public class Map:MonoBehaviour
                 mesh[xs,ys].uv = uv[xs,ys];
                 mesh[xs,ys].triangles = t[xs,ys];
                 mesh[xs,ys].RecalculateNormals();
+                // The collider took the mesh while it was empty; set again, it takes the vertices.
+                sector[xs,ys].GetComponent<MeshCollider>().sharedMesh=null;
+                sector[xs,ys].GetComponent<MeshCollider>().sharedMesh=mesh[xs,ys];
                 sector[xs,ys].GetComponent<MeshCollider>().sharedMesh.RecalculateBounds();
                 updateh[xs,ys]=false;
                 

@@ -8,9 +8,9 @@ public class Side : MonoBehaviour {
 	
 	static public	int             maxsides=16;
 	/// <summary>
-	/// Only ten colours for sixteen sides, so side indexes of 10 or more would read past the end.
+	/// One colour for each of the sixteen sides.
 	/// </summary>
-	static public	Color[]         color={new Color(0.2f,0.2f,0.2f),Color.blue,new Color(0.0f,0.8f,0.0f),new Color(0.3f,0.95f,1),Color.red,new Color(0.9f,0.2f,0.8f),Color.white,Color.gray,new Color(0.9f,0.8f,0.7f),new Color(0.3f,0.6f,1)};
+	static public	Color[]         color={new Color(0.2f,0.2f,0.2f),Color.blue,new Color(0.0f,0.8f,0.0f),new Color(0.3f,0.95f,1),Color.red,new Color(0.9f,0.2f,0.8f),Color.white,Color.gray,new Color(0.9f,0.8f,0.7f),new Color(0.3f,0.6f,1),new Color(1,0.5f,0),new Color(1,1,0.3f),new Color(0.5f,0.3f,0.1f),new Color(0.6f,0.3f,1),new Color(0,0.5f,0.5f),new Color(0.6f,0.6f,0.2f)};
 	
 	static public	int             playerside=4;
 	static public	int             playerextractors=0;
@@ -33,9 +33,9 @@ public class Side : MonoBehaviour {
 	static public	int[]			globalsandfiltred=new int[Side.maxsides];
 	
 	/// <summary>
-	/// Fifteen names for sixteen sides, so side 15 has no name entry.
+	/// One name for each of the sixteen sides.
 	/// </summary>
-	static public	string[]          playername={"Space Pirates","Vigel Star System","Regeuse Star System","Cyan Unknown Galactic Forces","Sun System Federation Liberation Forces","Detta Star Systems Dark Fraction","Detta Star Systems White Fraction","Detta Star Systems Grey Fraction","Home World Resistance and Refugees","Galactic Confederation","Side XI","Side XII","Side XIII","Side XIV","Side XV"};
+	static public	string[]          playername={"Space Pirates","Vigel Star System","Regeuse Star System","Cyan Unknown Galactic Forces","Sun System Federation Liberation Forces","Detta Star Systems Dark Fraction","Detta Star Systems White Fraction","Detta Star Systems Grey Fraction","Home World Resistance and Refugees","Galactic Confederation","Side XI","Side XII","Side XIII","Side XIV","Side XV","Side XVI"};
 	
 	
 	/// <summary>

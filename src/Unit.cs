@@ -321,8 +321,7 @@ public class Unit : MonoBehaviour
 			tx[i] = mapx[i];
 			ty[i] = mapy[i];
 		}
-		// FindSources reads the cell 3 rows down
-		if (mapy[i] >= 3) Harvester.FindSources(i);
+		Harvester.FindSources(i);
 	}
 
 	// shoot the nearest enemy in range once reloaded

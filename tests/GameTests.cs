@@ -171,6 +171,21 @@ public class GameTests
 	}
 
 	[Fact]
+	public void HarvesterTakesAFieldOnTheTopRows()
+	{
+		Harness.Play();
+		Side.DeclareForAll(0);
+		int x = Enumerable.Range(1, Map.size - 2).First(c => Navigation.map[c, 1] == -1 && Navigation.map[c, 2] == -1);
+		Map.SetTile(x, 1, 64, 0);
+		Map.SetTile(x, 2, 64, 0);
+		int h = Unit.Add(x, 2, 0, 10, Side.playerside);
+		Harness.Do("wait 100");
+		Assert.True(Harvester.SpiceLevelAtSector(x, 1) + Harvester.SpiceLevelAtSector(x, 2) < 12);
+		Assert.True(Unit.cap[h] > 0);
+		Assert.Equal(0, Host.exceptions);
+	}
+
+	[Fact]
 	public void BaseBuildsASmallTankAndCancelPaysBack()
 	{
 		Harness.Play();
@@ -301,6 +316,8 @@ public class GameTests
 	{
 		Harness.Play();
 		Statistics.pass = true;
+		// Holding the credits target does not turn the defeat into a pass.
+		Side.credits[Side.playerside] = Game.passtake;
 		foreach (int i in Ids(Side.playerside)) Unit.Damage(i, 1);
 		Harness.Do("wait 2");
 		Assert.False(Statistics.pass);

@@ -50,6 +50,29 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void MapSetOfItsOwnNamesAMoonsOnlyMissionOnItsPlanet()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
+		string maps = Path.Combine(data, "Resources", "Maps");
+		Directory.CreateDirectory(maps);
+		try
+		{
+			// Fewer maps than bodies; Eix has none of its own, its moon Eix Alpha one.
+			foreach (string name in new[] { "Landing", "Moonbase" })
+				File.Copy(Path.Combine(Program.FindDataPath(), "Resources", "Maps", name + ".png"), Path.Combine(maps, name + ".png"));
+			Harness.Start("Menu", data);
+			Harness.Do("wait 3");
+			Assert.Equal(7, Main.missionplanet[Mission("Moonbase")]);
+			Assert.Contains("Moonbase", Label("Eix"));
+			Assert.Equal(0, Host.exceptions);
+		}
+		finally
+		{
+			Directory.Delete(data, true);
+		}
+	}
+
+	[Fact]
 	public void LabelsShowProgressAndKeyLCyclesLanguage()
 	{
 		Harness.Start("Menu");

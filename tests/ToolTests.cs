@@ -301,12 +301,14 @@ public class ToolTests
 		Side.credits[4] = 1000;
 		Side.units[1] = 3;
 		Side.credits[0] = 500;
+		Side.units[15] = 1;
 		Harness.Do("key S");
 		Assert.Equal(60, Menu.mode);
 		string text = Statistics.GenerateStatistics();
 		Assert.Contains(Side.playername[0], text);
 		Assert.Contains(Side.playername[1], text);
 		Assert.DoesNotContain(Side.playername[2], text);
+		Assert.Contains("Side XVI", text);
 		Assert.Contains("<PB val=50 ><TEXT val=8 align=center>3</>", text);
 		Assert.Contains("<PB val=50><TEXT val=8 align=center>500</>", text);
 		Assert.NotNull(Harness.Drawn(Side.playername[4], "Label"));
@@ -347,6 +349,14 @@ public class ToolTests
 			w.Write(16);
 		}
 		Assert.Throws<InvalidDataException>(() => Map.FromByteArray(other.ToArray()));
+	}
+
+	[Fact]
+	public void MakeReplacesTheEarlierMapsSectors()
+	{
+		Harness.Play();
+		Map.Make(Map.size);
+		Assert.Equal(16, UnityEngine.Object.FindObjectsOfType<MeshFilter>().Count(f => f.gameObject.name.StartsWith("MapSector")));
 	}
 
 	[Fact]

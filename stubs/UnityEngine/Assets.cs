@@ -99,8 +99,6 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string name, Texture t) { textures[name] = t; }
 		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
-		// Property ids are not kept apart here: any id gives the main texture.
-		public Texture GetTexture(int nameID) { return mainTexture; }
 		public void SetTextureScale(string name, Vector2 scale) { }
 	}
 
