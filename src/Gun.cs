@@ -180,6 +180,8 @@ public class Gun : MonoBehaviour
             r[i] = (n - c).normalized;
             d[i] = Vector3.Distance(c, n);
             l[i] = d[i];
+            // A rocket's first frame is stretched back along its flight.
+            ppos[i] = pos[i] + r[i];
 
             // For gun shots the start is shifted ±0.1 after the heading is set, so the path moves
             // parallel to itself.

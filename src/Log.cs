@@ -45,7 +45,7 @@ public class Log : MonoBehaviour
 	public static int[] sectort=new int[5000];
 	public static void MarkSector(int x, int y)
 	{
-		if(!showmarking)return;
+		if(!showmarking || sectorlen>=sectorx.Length)return;
 
 		sectorx[sectorlen]=x;
 		sectory[sectorlen]=y;

@@ -504,7 +504,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 						Menu.msgboxbut2 = 41;
 						// The dialog has three buttons, so at most three missions per planet can
 						// be offered.
-						if(planetmissionids[i].Length == 3){
+						if(planetmissionids[i].Length >= 3){
 							Menu.but3lab = missionname[planetmissionids[i][2]];
 							Menu.msgboxbut3 = 42;
 						}

@@ -216,16 +216,15 @@ public class Map:MonoBehaviour
     }
     public static void SetHeight(int x, int y, float height)//changes the height of [x,y] on the terrain and updates h array for mesh
     {
-		// Heights are on vertices, so x and y may equal size. The last row and column are stored,
-		// but no sector is marked for them here.
+		// Heights are on vertices, so x and y may equal size; the last row and column belong to the
+		// last sectors only.
 		if (x<0||x>size||y<0||y>size) {return;}
 		heightmap[x,y]=height;
-		if (x>=size||y>=size) {return;}
-		updateh[x/sectorsize,y/sectorsize]=true;
+		if (x<size&&y<size) {updateh[x/sectorsize,y/sectorsize]=true;}
 		// A vertex on a sector edge is also a corner of the neighbouring sector's quads, so that
 		// sector has to be rebuilt too.
-		if (x%sectorsize==0&&x>0) {updateh[x/sectorsize-1,y/sectorsize]=true;}
-		if (y%sectorsize==0&&y>0) {updateh[x/sectorsize,y/sectorsize-1]=true;}
+		if (x%sectorsize==0&&x>0&&y<size) {updateh[x/sectorsize-1,y/sectorsize]=true;}
+		if (y%sectorsize==0&&y>0&&x<size) {updateh[x/sectorsize,y/sectorsize-1]=true;}
 		if (x%sectorsize==0&&x>0&&y%sectorsize==0&&y>0) {updateh[x/sectorsize-1,y/sectorsize-1]=true;}
     }
     /// <summary>

@@ -116,7 +116,7 @@ public class Navigation : MonoBehaviour
 			cap=0;
 			Sector(startx,starty);
 			// Zero means the start cell itself could not be queued, so no path is written.
-			if (cap==0) return;
+			if (cap==0) {map[startx,starty]=id; return;}
 		
 			while(cap!=start && cap<limit)
 			{

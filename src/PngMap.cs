@@ -343,7 +343,7 @@ public class PngMap : MonoBehaviour
 			{
 				for (int x = 0; x < sizex; x++) 
 				{
-					Color32 c = (Color32)texture.GetPixel(x+1,sizey-1-y+1);
+					Color32 c = (Color32)texture.GetPixel(x,sizey-1-y);
 					if ((c.b&31)==31)
 						Map.SetHeight(x,y,Map.GetHeightMap(x,y)+Random.Range(-0.04f,0.04f));
 				}

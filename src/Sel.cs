@@ -256,6 +256,7 @@ public class Sel : MonoBehaviour
 				nrect.height=-nrect.height;
 			}
 			int count=0;
+			selectid=-1;
 			for (int i=0;i<Unit.length;i++)
 			{
 				// A box selection clears every earlier selection before adding units.
@@ -263,6 +264,7 @@ public class Sel : MonoBehaviour
 				Vector3 pos = camera.WorldToScreenPoint(new Vector3(Unit.x[i],Unit.y[i],Unit.z[i]));
 				pos.y = Screen.height-pos.y;
 				if (nrect.Contains(pos))
+				if (Unit.hp[i]>0)
 				if (Unit.side[i]==Side.playerside)
 				{
 					count++;

@@ -60,7 +60,7 @@ for(int cs=0;cs<31;cs++)
 
 void Update()
 {
-sky.transform.Rotate(Vector3.forward,.007f*Time.fixedDeltaTime);
+sky.transform.Rotate(Vector3.forward,.007f*Time.deltaTime);
 // Following the camera keeps the sky at a fixed distance, so it never shows parallax.
 sky.transform.position=Camera.main.transform.position;
 }
