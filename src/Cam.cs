@@ -64,25 +64,25 @@ public class Cam : MonoBehaviour
             // golden rotation
             if (Input.GetKey(KeyCode.LeftArrow))
             {
-                // Arrows pan along the map relative to the current yaw. 0.0174532925 turns degrees
-                // into radians. At yaw 0, left moves x by -v and leaves y as it is.
-                campos.x = campos.x - v * Mathf.Cos(0.0174532925f * camrot.x);
-                campos.y = campos.y + v * Mathf.Sin(0.0174532925f * camrot.x);
+                // Arrows pan along the map relative to the current yaw. At yaw 0, left moves x by -v
+                // and leaves y as it is.
+                campos.x = campos.x - v * Mathf.Cos(Mathf.Deg2Rad * camrot.x);
+                campos.y = campos.y + v * Mathf.Sin(Mathf.Deg2Rad * camrot.x);
             }
             if (Input.GetKey(KeyCode.RightArrow))
             {
-                campos.x = campos.x + v * Mathf.Cos(0.0174532925f * camrot.x);
-                campos.y = campos.y - v * Mathf.Sin(0.0174532925f * camrot.x);
+                campos.x = campos.x + v * Mathf.Cos(Mathf.Deg2Rad * camrot.x);
+                campos.y = campos.y - v * Mathf.Sin(Mathf.Deg2Rad * camrot.x);
             }
             if (Input.GetKey(KeyCode.UpArrow))
             {
-                campos.x = campos.x - v * Mathf.Sin(0.0174532925f * camrot.x);
-                campos.y = campos.y - v * Mathf.Cos(0.0174532925f * camrot.x);
+                campos.x = campos.x - v * Mathf.Sin(Mathf.Deg2Rad * camrot.x);
+                campos.y = campos.y - v * Mathf.Cos(Mathf.Deg2Rad * camrot.x);
             }
             if (Input.GetKey(KeyCode.DownArrow))
             {
-                campos.x = campos.x + v * Mathf.Sin(0.0174532925f * camrot.x);
-                campos.y = campos.y + v * Mathf.Cos(0.0174532925f * camrot.x);
+                campos.x = campos.x + v * Mathf.Sin(Mathf.Deg2Rad * camrot.x);
+                campos.y = campos.y + v * Mathf.Cos(Mathf.Deg2Rad * camrot.x);
             }
         }
 
@@ -135,7 +135,7 @@ public class Cam : MonoBehaviour
         camdist = Mathf.Clamp(camdist, 1.5f, 30.0f);
 
         // calc for screenshot
-        float distoffset = campos.z / Mathf.Sin(0.0174532925f * (90 - camrot.y));
+        float distoffset = campos.z / Mathf.Sin(Mathf.Deg2Rad * (90 - camrot.y));
 
         Camera.main.transform.position = campos;
         Camera.main.transform.rotation = Quaternion.Euler(0, 180, 180 + camrot.x);

@@ -125,10 +125,8 @@ public class Gun : MonoBehaviour
 
         NearestPoint(i, tid, ref sx, ref sy);
 
-        // Atan2(dx, dy) measures from the +y axis. 57.2957795 turns radians into degrees.
-        float ang = Mathf.Atan2(sx - Unit.x[i], sy - Unit.y[i]) * 57.2957795f;
-
-        return ang;
+        // Atan2(dx, dy) measures from the +y axis.
+        return Mathf.Atan2(sx - Unit.x[i], sy - Unit.y[i]) * Mathf.Rad2Deg;
     }
 
     // shoot unit to unit

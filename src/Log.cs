@@ -245,7 +245,7 @@ public class Log : MonoBehaviour
 		Vector2 d=end-start;
 		// Converts the slope to degrees and adds 180 for leftward lines, since Atan alone covers
 		// only half the circle.
-		float a=57.29578f*Mathf.Atan(d.y/d.x);
+		float a=Mathf.Rad2Deg*Mathf.Atan(d.y/d.x);
 		if (d.x<0)a+=180;
 		
 		int wd=(int)Mathf.Ceil(width/2);

@@ -271,7 +271,7 @@ public class Unit : MonoBehaviour
 			float dy = ny[i] - y[i];
 			float d = Mathf.Sqrt(dx * dx + dy * dy);
 			float step = typespeed[type[i]] * dt;
-			if (d > 0.001f) ang[i] = Mathf.Atan2(dx, dy) * 57.2957795f;
+			if (d > 0.001f) ang[i] = Mathf.Atan2(dx, dy) * Mathf.Rad2Deg;
 
 			if (step >= d)
 			{
