@@ -90,7 +90,7 @@ public class Gun : MonoBehaviour
     {
         // For a target bigger than one tile, the shooter's position is clamped into the target
         // square. For example, size 3 at x 10 with the shooter at 15 gives 12.
-        float typesize = (float)Unit.typesize[Unit.type[tid]];
+        float typesize = Unit.typesize[Unit.type[tid]];
         sx = Unit.x[tid];
         sy = Unit.y[tid];
 

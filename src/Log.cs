@@ -95,7 +95,7 @@ public class Log : MonoBehaviour
 		if(Time.realtimeSinceStartup-deltatime>0.25f)
 		{
 			// Averages over at least a quarter second, e.g. 15 frames in 0.3 s gives 50 fps.
-			fps=1/((Time.realtimeSinceStartup-deltatime) / (float)frame);
+			fps=1/((Time.realtimeSinceStartup-deltatime) / frame);
 			deltatime=Time.realtimeSinceStartup;
 			frame=0;
 
@@ -263,8 +263,8 @@ public class Log : MonoBehaviour
 		{
 			float dpi=Screen.dpi;
 			if(dpi==0)dpi=60;
-			float ns_width=(float)Screen.width/dpi;
-			float ns_height=(float)Screen.height/dpi;
+			float ns_width=Screen.width/dpi;
+			float ns_height=Screen.height/dpi;
 			
 			string right="";
 			if(GUIUtility.hotControl!=0)right="touch or mouse over gui";

@@ -419,9 +419,6 @@ string MakePlanetLabel(int planetid, bool expandview){
 	if(load){
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
 
-		int textsize = (int)(screenheightfix * 0.15f);
-		int textsizesmall = (int)(screenheightfix * 0.028f);
-
 		float mod = screenwidthfix / 1.68f;
 		
 		GUI.DrawTexture(new Rect((screenwidth - mod)/2,mod/36,mod,mod/8),titlelabel);
@@ -572,8 +569,7 @@ string MakePlanetLabel(int planetid, bool expandview){
     GUI.skin.button.focused.background = null;
     GUI.skin.button.active.background = null;
     GUI.skin.button.alignment = TextAnchor.MiddleCenter;
-    bool reto = GUI.Button(rect,label);
-    return reto;
+    return GUI.Button(rect,label);
 	}
 
 	static public void SaveGame(){

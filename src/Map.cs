@@ -161,7 +161,7 @@ public class Map:MonoBehaviour
         if (x<0 || x>=size || y<0 || y>=size || tilesintexside==0) {return;}
         tilemap[x,y]=(short)((tiletype<<4)+(hvr&15));
         int side=y%sectorsize*sectorsize + x%sectorsize;
-        float tilesprtex=1.0f/(float)tilesintexside;
+        float tilesprtex=1.0f/tilesintexside;
         // Each UV corner is moved inward by 1/64 of a tile so neighbouring tiles in the texture
         // don't bleed in. With 16 tiles per side, a tile is 0.0625 wide and the inset is about
         // 0.00098.

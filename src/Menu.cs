@@ -69,7 +69,7 @@ public class Menu : MonoBehaviour
     {
         // The row index is texture.width - 1, so this assumes a square map. A non-square texture
         // would put the data on the wrong row.
-        Color32 color = (Color32)texture.GetPixel(pos, texture.width - 1);
+        Color32 color = texture.GetPixel(pos, texture.width - 1);
         // The high nibble of the value goes into the low nibble of red. For example, val 0xA7
         // turns red 0x35 into 0x3A.
         color.r = (byte)((color.r & 240) + (val >> 4));
@@ -127,7 +127,7 @@ public class Menu : MonoBehaviour
                         // flipped because texture row 0 is at the other edge from world y 0.
                         int x = (int)(hit.point.x + 0.5f);
                         int y = terrain.width - (int)(hit.point.y + 0.5f) - 1;
-                        Color32 pixel32bit = (Color32)terrain.GetPixel(x, y);
+                        Color32 pixel32bit = terrain.GetPixel(x, y);
                         long pixel64bit = ColorToLong(pixel32bit);
                         if (editmode == 2)
                         {
@@ -292,8 +292,7 @@ public class Menu : MonoBehaviour
         GUI.skin.button.alignment = TextAnchor.MiddleCenter;
         GUI.skin.button.fontSize = 40;
         GUI.skin.button.padding = new RectOffset(0, 0, 0, 0);
-        bool result = GUI.Button(rect, "<size=" + fontsize + ">" + label + "</size>");
-        return result;
+        return GUI.Button(rect, "<size=" + fontsize + ">" + label + "</size>");
     }
 
     void DrawBackground()

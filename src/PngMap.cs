@@ -48,7 +48,7 @@ public class PngMap : MonoBehaviour
 	/// </summary>
 	public static int GetData(Texture2D texture, int pos)
 	{
-		Color32 c = (Color32)texture.GetPixel(pos,texture.height-1);
+		Color32 c = texture.GetPixel(pos,texture.height-1);
 		return ((c.r&15)<<4)+(c.b&15);
 	}
 	
@@ -58,7 +58,7 @@ public class PngMap : MonoBehaviour
 	/// </summary>
 	public static int grtype(int x,int y)
 	{
-		Color32 cl = (Color32)Game.maptexture.GetPixel(x,Map.size-1-y);
+		Color32 cl = Game.maptexture.GetPixel(x,Map.size-1-y);
 		return ((cl.r>>4&7)<<5)+((cl.g>>4&7)<<2)+(cl.b>>5&3);
 	}
 	
@@ -104,7 +104,7 @@ public class PngMap : MonoBehaviour
 				{
 					int gr=grtype(x,y);
 
-					Color32 c = (Color32)texture.GetPixel(x,Map.size-1-y);
+					Color32 c = texture.GetPixel(x,Map.size-1-y);
 					if ((c.b&31)==31)
 						if (gr==0 || gr==253) 
 							texture.SetPixel(x,Map.size-1-y, new Color32(240,240,191,0));
@@ -343,7 +343,7 @@ public class PngMap : MonoBehaviour
 			{
 				for (int x = 0; x < sizex; x++) 
 				{
-					Color32 c = (Color32)texture.GetPixel(x,sizey-1-y);
+					Color32 c = texture.GetPixel(x,sizey-1-y);
 					if ((c.b&31)==31)
 						Map.SetHeight(x,y,Map.GetHeightMap(x,y)+Random.Range(-0.04f,0.04f));
 				}
@@ -372,7 +372,7 @@ public class PngMap : MonoBehaviour
 			{
 				for (int x = 0; x < sizex; x++) 
 				{
-					Color32 c = (Color32)texture.GetPixel(x,sizey-1-y);
+					Color32 c = texture.GetPixel(x,sizey-1-y);
 					
 					int r = c.r&15; //Index
 					int b = c.b&15; //Index
@@ -427,7 +427,7 @@ public class PngMap : MonoBehaviour
 			{
 				for (int x = 0; x < sizex; x++) 
 				{
-					Color32 c = (Color32)texture.GetPixel (x,sizey-1-y);
+					Color32 c = texture.GetPixel (x,sizey-1-y);
 					
 					int type1 = c.b&31; //Index
 					int type2 = c.r&15; //Index
