@@ -66,7 +66,7 @@ public class Harvester : MonoBehaviour
             for (int j = sx; j <= dx; j++)
             {
                 if (j == 0 && i2 == 0) continue;
-                if (Navigation.map[j,i2] == -1)
+                if (Navigation.map[j,i2] == Navigation.freesector)
                 {
                     int spicelevel = SpiceLevelAtSector(j, i2);
                     if (spicelevel > 0)
@@ -114,7 +114,7 @@ public class Harvester : MonoBehaviour
     {
         // Values from 0 to 99999 are read as unit indices, and anything else gives -1.
         int tid = Navigation.map[x, y];
-        if (tid >= 0 && tid < 100000)
+        if (tid >= 0 && tid < Navigation.closedsector)
         {
             return Unit.type[tid];
         }

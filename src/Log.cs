@@ -108,7 +108,7 @@ public class Log : MonoBehaviour
 		if(Input.GetKeyDown(KeyCode.S))
 		{
 			if(Menu.mode!=60)	Statistics.Show();
-			else {Menu.mode=0;Help.show=false;}
+			else {Menu.mode=Menu.Mode.Gameplay;Help.show=false;}
 
 		}
 		if(Input.GetKeyDown(KeyCode.M))
@@ -293,12 +293,12 @@ public class Log : MonoBehaviour
 			{
 				for(int x=0;x<Map.size;x++)
 				{
-					if(Navigation.map[x,y]!=-1 || Navigation.watermap[x,y]!=-1)
+					if(Navigation.map[x,y]!=Navigation.freesector || Navigation.watermap[x,y]!=Navigation.freesector)
 					{
 						Vector3 scr_pos=camera.WorldToScreenPoint(new Vector3(x,y,Map.GetHeight(x,y)));
 						if(screen.Contains(scr_pos))
 						{
-							if(Navigation.map[x,y]!=-1)
+							if(Navigation.map[x,y]!=Navigation.freesector)
 							{
 								int num=Navigation.map[x,y];
 								int size=14;
@@ -314,7 +314,7 @@ public class Log : MonoBehaviour
 								// WorldToScreenPoint from the bottom.
 								GUI.Box(new Rect(scr_pos.x-15,Screen.height-scr_pos.y-15,30,30),str);
 							}
-							if(Navigation.watermap[x,y]!=-1)
+							if(Navigation.watermap[x,y]!=Navigation.freesector)
 							{
 								int num=Navigation.watermap[x,y];
 								int size=14;

@@ -384,12 +384,12 @@ public class Menu : MonoBehaviour
             // Control passes to the message box. Its Ok returns to mode 0, which sets the time
             // scale back to 1 if it was 0.
             mode = 20;
-            msgboxbut1 = 0;
+            msgboxbut1 = Mode.Gameplay;
             but1lab = "Ok";
         }
 
         // In-game controls
-        else if (mode == 0)
+        else if (mode == Mode.Gameplay)
         {
             // Open menu by click
             if (ButtonXY((sw - bw) / 2 - bw, bm, 257)) mode = 1;
@@ -423,7 +423,7 @@ public class Menu : MonoBehaviour
         // Camera control
         else if (mode == 1)
         {
-            if (ButtonXY((sw - bw) / 2 - bw, bm, 257, mode == 1)) mode = 0;
+            if (ButtonXY((sw - bw) / 2 - bw, bm, 257, mode == 1)) mode = Mode.Gameplay;
             if (ButtonXY(bm, (sh - bh) / 2, 266)) Cam.camrot.x += 15;
             if (ButtonXY(sw - bm - bw, (sh - bh) / 2, 267)) Cam.camrot.x -= 15;
             if (Button(4, 268)) Cam.camrot.y += 5;
@@ -442,7 +442,7 @@ public class Menu : MonoBehaviour
                 Time.timeScale = 0;
                 if (MenuButton(0, Text.get(23)))
                 {
-                    mode = 0;
+                    mode = Mode.Gameplay;
                     Time.timeScale = 1;
                     Settings.Save();
                 }
@@ -495,7 +495,7 @@ public class Menu : MonoBehaviour
                     // Mode 22 quits, mode 0 resumes play and mode 21 returns to the main menu.
                     msgboxbut1 = 22;
                     but2lab = Text.get(37);
-                    msgboxbut2 = 0;
+                    msgboxbut2 = Mode.Gameplay;
                     but3lab = Text.get(38);
                     msgboxbut3 = 21;
                 }
@@ -595,7 +595,7 @@ public class Menu : MonoBehaviour
             // Map save menu
             if (Button(1008, 55, editmode == 6)) editmode = 6;
             // Back to play button
-            if (Button(1009, 353)) mode = 0;
+            if (Button(1009, 353)) mode = Mode.Gameplay;
             // Save map to file
             if (ButtonXY(sw - bm * 1 - bw, bm * 4 + bw, 55))
             {
@@ -612,7 +612,7 @@ public class Menu : MonoBehaviour
                     Side.credits[Side.playerside] = 25000;
                     // Setting the mission time to 1 second makes the remaining time almost zero.
                     Game.time = 1;
-                    mode = 0;
+                    mode = Mode.Gameplay;
                 }
                 if (Button(1, 265))
                 {
@@ -620,7 +620,7 @@ public class Menu : MonoBehaviour
                     Time.timeScale = 1;
                     Side.credits[Side.playerside] = 0;
                     Game.time = 1;
-                    mode = 0;
+                    mode = Mode.Gameplay;
                 }
                 if (Button(2, 313, Log.showmarking))
                 {
@@ -1035,7 +1035,7 @@ public class Menu : MonoBehaviour
             if (MenuButton(new Rect(pw / 2 - pw / 6.4f, ph - pw / 40, pw / 3.2f, -pw / 14), pw / 40, Text.get(42)))
             {
                 // If time is left, the mission continues. Otherwise it returns to the main menu.
-                if (Game.time > 0) {mode = 0; Help.show = false;} else Application.LoadLevel("Menu");
+                if (Game.time > 0) {mode = Mode.Gameplay; Help.show = false;} else Application.LoadLevel("Menu");
             }
         }
 

@@ -41,7 +41,7 @@ public class Navigation : MonoBehaviour
 				}
 				else 
 				{
-					map[x,y]=-1;
+					map[x,y]=freesector;
 					watermap[x,y]=closedsector;
 				}
 			}
@@ -53,7 +53,7 @@ public class Navigation : MonoBehaviour
 	/// </summary>
 	public static bool SetSector(int x, int y, int id)
 	{
-	 	if (map[x,y]==-1) {
+	 	if (map[x,y]==freesector) {
 			map[x,y]=id;
 			return true;
 		}
@@ -64,7 +64,7 @@ public class Navigation : MonoBehaviour
 	{
 		for (int y = sy; y < sy+size; y++) 
 			for (int x = sx; x < sx+size; x++) 
-				if (map[x,y]!=-1)
+				if (map[x,y]!=freesector)
 					return false;
 
 		return true;
@@ -109,7 +109,7 @@ public class Navigation : MonoBehaviour
 			
 			// Frees the unit's own cell so the search can begin there; it is given back to id at
 			// the end.
-			map[startx,starty]=-1;
+			map[startx,starty]=freesector;
 			int nx=0;
 			int ny=0;
 			start=0;
@@ -176,7 +176,7 @@ public class Navigation : MonoBehaviour
 			// begins on a clean grid.
 			for (int i=1;i<cap;i++)
 			{
-				map[px[i],py[i]]=-1;
+				map[px[i],py[i]]=freesector;
 			}
 			map[startx,starty]=id;
 			Unit.pathlen[id]=l;
@@ -189,7 +189,7 @@ public class Navigation : MonoBehaviour
 
 	public static void Sector(int x,int y)
 	{
-		if (map[x,y]==-1) {
+		if (map[x,y]==freesector) {
 			// When watertest is off, only cells whose watermap is still closed, meaning land, may
 			// be entered.
 			if (watertest || watermap[x,y]==closedsector) {

@@ -191,7 +191,7 @@ public class PngMap : MonoBehaviour
 						
 						// Opens water cells for water-moving units, but only where the navigation
 						// cell is free.
-						if (Navigation.map[x,y]==-1) Navigation.watermap[x,y]=-1;
+						if (Navigation.map[x,y]==Navigation.freesector) Navigation.watermap[x,y]=Navigation.freesector;
 					}
 					if (gr==147) 
 					{
@@ -199,7 +199,7 @@ public class PngMap : MonoBehaviour
 						Map.SetHeight(x+1,y,-0.8f);
 						Map.SetHeight(x,y+1,-0.8f);
 						Map.SetHeight(x+1,y+1,-0.8f);
-						if (Navigation.map[x,y]==-1) Navigation.watermap[x,y]=-1;
+						if (Navigation.map[x,y]==Navigation.freesector) Navigation.watermap[x,y]=Navigation.freesector;
 					}
 				
 					if (gr==219 || gr==147)

@@ -311,7 +311,7 @@ public class Sel : MonoBehaviour
 	
 	void OnGUI()
 	{
-		if (showRect && Menu.mode==0)
+		if (showRect && Menu.mode==Menu.Mode.Gameplay)
 		{
 		GUI.skin.box.normal.background = selectionrect;
 		GUI.skin.box.border = new RectOffset(1,1,1,1);

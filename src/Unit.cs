@@ -252,7 +252,7 @@ public class Unit : MonoBehaviour
 				int py = pathy[i, pathlen[i] - 1];
 				// Find ends on the start cell when nothing nearer was reachable
 				if (px == mapx[i] && py == mapy[i]) pathlen[i]--;
-				else if (Navigation.map[px, py] == -1 && (typemoveon[type[i]] > 0 || Navigation.watermap[px, py] == Navigation.closedsector))
+				else if (Navigation.map[px, py] == Navigation.freesector && (typemoveon[type[i]] > 0 || Navigation.watermap[px, py] == Navigation.closedsector))
 				{
 					Navigation.map[px, py] = i;
 					nx[i] = px;
@@ -367,7 +367,7 @@ public class Unit : MonoBehaviour
 			for (int cx = mapx[i] - 1; cx <= mapx[i] + s; cx++)
 			{
 				if (cx >= mapx[i] && cx < mapx[i] + s && cy >= mapy[i] && cy < mapy[i] + s) continue;
-				if (Navigation.map[cx, cy] != -1) continue;
+				if (Navigation.map[cx, cy] != Navigation.freesector) continue;
 				if (typemoveon[t] == 0 && Navigation.watermap[cx, cy] != Navigation.closedsector) continue;
 				if (Add(cx, cy, 180, t, side[i]) >= 0)
 				{
@@ -402,8 +402,8 @@ public class Unit : MonoBehaviour
 		int s = typesize[type[i]];
 		for (int cy = mapy[i]; cy < mapy[i] + s; cy++)
 			for (int cx = mapx[i]; cx < mapx[i] + s; cx++)
-				if (map[cx, cy] == i) map[cx, cy] = -1;
-		if (mov[i] && map[nx[i], ny[i]] == i) map[nx[i], ny[i]] = -1;
+				if (map[cx, cy] == i) map[cx, cy] = Navigation.freesector;
+		if (mov[i] && map[nx[i], ny[i]] == i) map[nx[i], ny[i]] = Navigation.freesector;
 	}
 
 	static void Remove(int i)
