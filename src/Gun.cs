@@ -38,11 +38,11 @@ public class Gun : MonoBehaviour
     /// Holds the distance still to fly. It shrinks each frame, and the shot lands once it is below
     /// 0.02.
     /// </summary>
-    public static float[] d = new float[maxlength]; // how fost go
+    public static float[] dist = new float[maxlength];
     /// <summary>
     /// A unit vector pointing from the target back to the start, so motion subtracts it.
     /// </summary>
-    public static Vector3[] r = new Vector3[maxlength];
+    public static Vector3[] dir = new Vector3[maxlength];
     /// <summary>
     /// Time since the last smoke puff of a rocket.
     /// </summary>
@@ -57,7 +57,7 @@ public class Gun : MonoBehaviour
     /// <summary>
     /// The full flight length, used for the rocket arc.
     /// </summary>
-    public static float[] l = new float[maxlength];
+    public static float[] flight = new float[maxlength];
     /// <summary>
     /// The rocket's previous drawn position, used as its stretch direction.
     /// </summary>
@@ -175,11 +175,11 @@ public class Gun : MonoBehaviour
                 n.y += UnityEngine.Random.Range(-0.5f, 0.5f);
             }
 
-            r[i] = (n - c).normalized;
-            d[i] = Vector3.Distance(c, n);
-            l[i] = d[i];
+            dir[i] = (n - c).normalized;
+            dist[i] = Vector3.Distance(c, n);
+            flight[i] = dist[i];
             // A rocket's first frame is stretched back along its flight.
-            ppos[i] = pos[i] + r[i];
+            ppos[i] = pos[i] + dir[i];
 
             // For gun shots the start is shifted ±0.1 after the heading is set, so the path moves
             // parallel to itself.
@@ -218,22 +218,22 @@ public class Gun : MonoBehaviour
 
                 if (ct == 0)
                 {
-                    // Laser length is d/50, capped at 0.05.
-                    float ll = d[i] / 50;
+                    // Laser length is dist/50, capped at 0.05.
+                    float ll = dist[i] / 50;
                     if (ll > 0.05f)
                     {
                         ll = 0.05f;
                     }
-                    lazerobj.particleEmitter.Emit(pos[i], r[i], ll, 0, Color.red);
+                    lazerobj.particleEmitter.Emit(pos[i], dir[i], ll, 0, Color.red);
                 }
                 else if (ct == 1)
                 {
-                    // The arc height is sin(π·d/l)·l/8: zero at both ends and l/8 at mid-flight.
-                    // For example, l 16 peaks 2 above the straight line.
+                    // The arc height is sin(π·dist/flight)·flight/8: zero at both ends and flight/8 at
+                    // mid-flight. For example, flight 16 peaks 2 above the straight line.
                     Vector3 p = pos[i];
                     // parabolic rocket
 
-                    p.z += Mathf.Sin(3.14f / l[i] * d[i]) * (l[i] / 8);
+                    p.z += Mathf.Sin(3.14f / flight[i] * dist[i]) * (flight[i] / 8);
                     // Stretched along the movement since the last frame.
                     rocketobj.particleEmitter.Emit(p, (ppos[i] - p).normalized, 0.7f, 0, Color.white);
                     ppos[i] = p;
@@ -252,11 +252,11 @@ public class Gun : MonoBehaviour
                 }
                 else if (ct == 2)
                 {
-                    gunobj.particleEmitter.Emit(pos[i], r[i], 0.1f, 0, Color.white);
+                    gunobj.particleEmitter.Emit(pos[i], dir[i], 0.1f, 0, Color.white);
                 }
                 else if (ct == 3)
                 {
-                    cannonobj.particleEmitter.Emit(pos[i], r[i], 0.08f, 0f, Color.white);
+                    cannonobj.particleEmitter.Emit(pos[i], dir[i], 0.08f, 0f, Color.white);
                 }
 
                 if (ct > 3)
@@ -264,26 +264,26 @@ public class Gun : MonoBehaviour
                     alive[i] = false;
                 }
 
-                // r is unit length, so distemt equals dtime. A rocket at speed 6 with a 0.02 s
+                // dir is unit length, so distemt equals dtime. A rocket at speed 6 with a 0.02 s
                 // frame moves 0.12.
                 float dtime = Time.deltaTime * typespeed[ct];
 
-                float distemt = r[i].sqrMagnitude * dtime;
+                float distemt = dir[i].sqrMagnitude * dtime;
 
-                // On overshoot the shot stops 0.2 short of the end point, and d drops below zero
+                // On overshoot the shot stops 0.2 short of the end point, and dist drops below zero
                 // so it lands this frame.
-                if (distemt > d[i]) // abysed
+                if (distemt > dist[i]) // overshoot
                 {
-                    pos[i] -= r[i] * (d[i] - 0.2f);
+                    pos[i] -= dir[i] * (dist[i] - 0.2f);
                 }
                 else // normal simulation
                 {
-                    pos[i] -= r[i] * dtime;
+                    pos[i] -= dir[i] * dtime;
                 }
 
-                d[i] -= distemt;
+                dist[i] -= distemt;
 
-                if (d[i] < 0.02f)
+                if (dist[i] < 0.02f)
                 {
                     alive[i] = false;
                     if (ct == 0)
