@@ -150,11 +150,11 @@ public class Game : MonoBehaviour
         }
 
         // if all units is destroyed, increase game velocity
-        int _u = Side.units[0] + Side.units[1] + Side.units[2] + Side.units[3] + Side.units[5] + Side.units[6] + Side.units[7];
+        int otherunits = Side.units[0] + Side.units[1] + Side.units[2] + Side.units[3] + Side.units[5] + Side.units[6] + Side.units[7];
 
         // With no units on sides 0 to 3 and 5 to 7, the game runs at timeScale 99 so the timer
         // ends quickly.
-        if (_u == 0)
+        if (otherunits == 0)
         {
             Time.timeScale = 99;
         }

@@ -7,7 +7,7 @@ public class Log : MonoBehaviour
 	private static string debug;
 	private static int count=0;
 	private int frame=0;
-	private float deltatime=0;
+	private float fpstime=0;
 	public static float fps=0;
 
 #endregion
@@ -33,7 +33,7 @@ public class Log : MonoBehaviour
 	
 #endregion
 
-#region UVPolygonTest
+#region Marking
 
 
 	public static int sectorlen=0;
@@ -92,11 +92,11 @@ public class Log : MonoBehaviour
 
 	
 		frame++;
-		if(Time.realtimeSinceStartup-deltatime>0.25f)
+		if(Time.realtimeSinceStartup-fpstime>0.25f)
 		{
 			// Averages over at least a quarter second, e.g. 15 frames in 0.3 s gives 50 fps.
-			fps=1/((Time.realtimeSinceStartup-deltatime) / frame);
-			deltatime=Time.realtimeSinceStartup;
+			fps=1/((Time.realtimeSinceStartup-fpstime) / frame);
+			fpstime=Time.realtimeSinceStartup;
 			frame=0;
 
 		}

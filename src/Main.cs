@@ -310,7 +310,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 		}else{
 			label += "\r\n<color=#D0D0D0F0><size=16>" + missionname[one] + "</size></color>";
 		}
-	}else if(maxl > 1){//planet with several missions and santillites
+	}else if(maxl > 1){//planet with several missions and satellites
 		if(demoversion && dm == maxl){
 				label += "\r\n<color=red><size=16>" + maxl +" " + Text.get(49) + " " + Text.get(35) + "</size></color>";
 		}else if(pl == 0){
@@ -449,7 +449,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 		}else{
 			if(zoomedmode != -1){
 				if(MenuButton(new Rect(0,screenwidthfix/46f,screenwidthfix/5f,screenwidthfix/14f),screenwidthfix/50f,"<< Back")){
-					if(Menu.mode != -5){//cancel dialgoe
+					if(Menu.mode != -5){//cancel dialogue
 						Menu.mode = -5;
 						Menu.msgboxbut1 = -1;
 						Menu.msgboxbut2 = -1;
@@ -573,7 +573,7 @@ string MakePlanetLabel(int planetid, bool expandview){
 	}
 
 	static public void SaveGame(){
-    byte[] AIshares;
+    byte[] data;
     using (MemoryStream m = new MemoryStream()){
     using (BinaryWriter writer = new BinaryWriter(m)){
     // Save format is a count followed by name and bool pairs. Loading matches by name, so added,
@@ -584,20 +584,20 @@ string MakePlanetLabel(int planetid, bool expandview){
     writer.Write(missionpassed[i]);
     }
     }
-    AIshares = m.ToArray();
+    data = m.ToArray();
     } 
     
-    Data.Write(AIshares,"missions.sav");
+    Data.Write(data,"missions.sav");
     }
 	static public void LoadGame(){
-    byte[] AIshares = Data.Read("missions.sav");
+    byte[] data = Data.Read("missions.sav");
     // With no save file yet, write one from the current, all-unpassed state.
-    if(AIshares == null){
+    if(data == null){
     SaveGame();
     return;
     }
     try{
-    using (MemoryStream m = new MemoryStream(AIshares)){
+    using (MemoryStream m = new MemoryStream(data)){
     using (BinaryReader reader = new BinaryReader(m)){
     int leng = reader.ReadInt32();
 

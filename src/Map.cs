@@ -160,7 +160,7 @@ public class Map:MonoBehaviour
     {
         if (x<0 || x>=size || y<0 || y>=size || tilesintexside==0) {return;}
         tilemap[x,y]=(short)((tiletype<<4)+(hvr&15));
-        int side=y%sectorsize*sectorsize + x%sectorsize;
+        int tile=y%sectorsize*sectorsize + x%sectorsize;
         float tilesprtex=1.0f/tilesintexside;
         // Each UV corner is moved inward by 1/64 of a tile so neighbouring tiles in the texture
         // don't bleed in. With 16 tiles per side, a tile is 0.0625 wide and the inset is about
@@ -208,10 +208,10 @@ public class Map:MonoBehaviour
         }
         int xs=x/sectorsize;
         int ys=y/sectorsize;
-        uv[xs,ys][side*4+0]=uvtiles[0];
-        uv[xs,ys][side*4+1]=uvtiles[1];
-        uv[xs,ys][side*4+2]=uvtiles[2];
-        uv[xs,ys][side*4+3]=uvtiles[3];
+        uv[xs,ys][tile*4+0]=uvtiles[0];
+        uv[xs,ys][tile*4+1]=uvtiles[1];
+        uv[xs,ys][tile*4+2]=uvtiles[2];
+        uv[xs,ys][tile*4+3]=uvtiles[3];
         updateuv[xs,ys]=true;
     }
     public static void SetHeight(int x, int y, float height)//changes the height of [x,y] on the terrain and updates h array for mesh

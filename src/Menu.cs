@@ -257,15 +257,15 @@ public class Menu : MonoBehaviour
 
     bool MenuSubButton(int pos, float startpos, float width, int iconid, string label)
     {
-        float style = sc * 1.5f;
+        float menuwidth = sc * 1.5f;
         // The main menu has no mission-goals row, so its rows shift down by one slot to line up
         // with its lower background.
         if (!gamemenu) pos++;
         Vector2 offset;
-        offset.x = (sw - style) / 2;
+        offset.x = (sw - menuwidth) / 2;
         // The menu is centred vertically on a block of five rows, each 0.42 * sc high.
         offset.y = sh / 2 - sc * 0.42f * 5 / 2;
-        Rect rect = new Rect(offset.x + startpos * style, offset.y + sc * 0.42f * pos, style * width, sc * 0.38f);
+        Rect rect = new Rect(offset.x + startpos * menuwidth, offset.y + sc * 0.42f * pos, menuwidth * width, sc * 0.38f);
         if (label != string.Empty) GUI.DrawTexture(rect, menubutton);
         GUI.skin.button.alignment = TextAnchor.MiddleCenter;
         GUI.skin.button.fontSize = (int)(sc / 7.4f);
@@ -308,8 +308,8 @@ public class Menu : MonoBehaviour
         bw = sw / 14;
         bh = sw / 14;
         bm = sw / 90;
-        // a16 is a font size equal to 3% of the camera width.
-        int a16 = (int)(GetComponent<Camera>().pixelWidth * 0.03f);
+        // The font size is 3% of the camera width.
+        int fontsize = (int)(GetComponent<Camera>().pixelWidth * 0.03f);
         pw = GetComponent<Camera>().pixelWidth;
         ph = GetComponent<Camera>().pixelHeight;
         sc = pw / 6;
@@ -324,7 +324,7 @@ public class Menu : MonoBehaviour
         if (showfps)
         {
             GUI.skin.label.alignment = TextAnchor.UpperLeft;
-            GUI.Label(new Rect(pw - pw * 0.12f, pw * 0.086f, pw / 4, pw / 4), "<size=" + a16 + ">Fps: " + (int)Log.fps + "</size>");
+            GUI.Label(new Rect(pw - pw * 0.12f, pw * 0.086f, pw / 4, pw / 4), "<size=" + fontsize + ">Fps: " + (int)Log.fps + "</size>");
         }
         // Show speed, time, credits, extractors
         if (mode != 50 && mode != 60 && gamemenu)
@@ -831,8 +831,8 @@ public class Menu : MonoBehaviour
                 // Save to freemap dir
                 if (Button(10, 55))
                 {
-                    string name = PngMap.SaveInFreeSocket(Game.maptexture, "usermap.png");
-                    message = "Map saved in file:\r\n<size=" + a16 * 0.8f + ">" + name + "</size>";
+                    string name = PngMap.SaveInFreeSlot(Game.maptexture, "usermap.png");
+                    message = "Map saved in file:\r\n<size=" + fontsize * 0.8f + ">" + name + "</size>";
                     mode = 20;
                     but1lab = "Ok";
                     msgboxbut1 = 8;
@@ -841,7 +841,7 @@ public class Menu : MonoBehaviour
                 if (Button(11, 55))
                 {
                     PngMap.SaveAs(Game.maptexture, "coustommap.png");
-                    message = "Map saved in file:\r\n<size=" + a16 * 0.8f + ">" + Data.GetDataPath("coustommap.png") + "</size>";
+                    message = "Map saved in file:\r\n<size=" + fontsize * 0.8f + ">" + Data.GetDataPath("coustommap.png") + "</size>";
                     mode = 20;
                     but1lab = "Ok";
                     msgboxbut1 = 8;
@@ -887,7 +887,7 @@ public class Menu : MonoBehaviour
                     // loadingmap keeps its preview after the file is deleted, so Load map can
                     // still use it.
                     System.IO.File.Delete(Data.GetDataPath(selectedmap));
-                    message = "Map file:\r\n<size=" + a16 * 0.8f + ">" + Data.GetDataPath(selectedmap) + "\r\nis deleted! </size>";
+                    message = "Map file:\r\n<size=" + fontsize * 0.8f + ">" + Data.GetDataPath(selectedmap) + "\r\nis deleted! </size>";
                     mode = 20;
                     but1lab = "Ok";
                     msgboxbut1 = 19;
@@ -900,7 +900,7 @@ public class Menu : MonoBehaviour
         {
             GUI.skin.label.alignment = TextAnchor.UpperCenter;
             GUI.DrawTexture(new Rect(bw * 3, bh * 2, sw - bw * 6, pw / 3.6f), menurect);
-            GUI.Label(new Rect(bw * 3.5f, bh * 2.5f, sw - bw * 7, pw / 3.6f), "<size=" + a16 + ">" + message + "</size>");
+            GUI.Label(new Rect(bw * 3.5f, bh * 2.5f, sw - bw * 7, pw / 3.6f), "<size=" + fontsize + ">" + message + "</size>");
             // With a single button, Escape or Return also confirms it.
             if (msgboxbut2 == -1 && msgboxbut3 == -1)
             {
@@ -964,7 +964,7 @@ public class Menu : MonoBehaviour
                     if (Main.planetparent[val] != -1) s = " moon '" + Main.planetname[val] + "'\r\nof planet '" + Main.planetname[Main.planetparent[val]] + "'";
                 }
             }
-            GUI.Label(new Rect(bw * 3.5f, bh * 2.5f, sw - bw * 7, pw / 3.6f), "<size=" + a16 + ">" + message + "\r\n" + (val * valstep) + s + "</size>");
+            GUI.Label(new Rect(bw * 3.5f, bh * 2.5f, sw - bw * 7, pw / 3.6f), "<size=" + fontsize + ">" + message + "\r\n" + (val * valstep) + s + "</size>");
             if (MenuButton(new Rect(pw / 4, pw / 2.6f, pw / 6, -pw / 18), pw / 56, "-" + valstep)) val--;
             if (MenuButton(new Rect(pw / 2 - pw / 6 / 2, pw / 3, pw / 6, -pw / 18), pw / 56, "Ok")) mode = 34;
             if (MenuButton(new Rect(pw - pw / 4 - pw / 6, pw / 2.6f, pw / 6, -pw / 18), pw / 56, "+" + valstep)) val++;

@@ -18,7 +18,7 @@ public class PngMap : MonoBehaviour
 	/// Inserts a counter before every '.' in the name until no file of that name exists. Index 0 is
 	/// tested twice before the counter moves on.
 	/// </summary>
-	public static string SaveInFreeSocket(Texture2D texture, string name)
+	public static string SaveInFreeSlot(Texture2D texture, string name)
 	{
 		int i=0;
 		string s = name.Replace(".",i+".");

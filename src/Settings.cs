@@ -75,18 +75,18 @@ public class Settings : MonoBehaviour
 		// and rewrites the file.
 		try{
 		using (MemoryStream byteArray=new MemoryStream(data)) {
-        using (BinaryReader bw=new BinaryReader(byteArray)) {
-			Settings.language=bw.ReadInt32();
-			Settings.tutorialpassed=bw.ReadBoolean();
-			Settings.soundlevel=bw.ReadSingle();
+        using (BinaryReader br=new BinaryReader(byteArray)) {
+			Settings.language=br.ReadInt32();
+			Settings.tutorialpassed=br.ReadBoolean();
+			Settings.soundlevel=br.ReadSingle();
 			// Setting graphicsquality overwrites showbars, rockettrails and shadows, so the three
 			// reads that follow must stay after it to keep the saved values.
-			Settings.graphicsquality=bw.ReadInt32();
-			Settings.showbars=bw.ReadBoolean();
-			Settings.rockettrails=bw.ReadSingle();
-			Settings.shadows=bw.ReadInt32();
-			Settings.anisotropic=bw.ReadBoolean();
-		}// bw
+			Settings.graphicsquality=br.ReadInt32();
+			Settings.showbars=br.ReadBoolean();
+			Settings.rockettrails=br.ReadSingle();
+			Settings.shadows=br.ReadInt32();
+			Settings.anisotropic=br.ReadBoolean();
+		}// br
 		}// memoryStream
 		}catch (System.Exception){FirstLaunch();} //try catch
 		
