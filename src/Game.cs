@@ -49,7 +49,7 @@ public class Game : MonoBehaviour
         Side.ResetSidesStatistics();
         Statistics.pass = false;
 
-        // fore start money
+        // set start money
         Side.credits[Side.playerside] = startmoney;
 
         // all become unfriendly with each other

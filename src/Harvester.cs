@@ -61,22 +61,22 @@ public class Harvester : MonoBehaviour
         if (sy < 1) sy = 1;
         if (dy >= Map.size - 1) dy = Map.size - 2;
 
-        for (int i2 = sy; i2 <= dy; i2++)
+        for (int cy = sy; cy <= dy; cy++)
         {
-            for (int j = sx; j <= dx; j++)
+            for (int cx = sx; cx <= dx; cx++)
             {
-                if (j == 0 && i2 == 0) continue;
-                if (Navigation.map[j,i2] == Navigation.freesector)
+                if (cx == 0 && cy == 0) continue;
+                if (Navigation.map[cx,cy] == Navigation.freesector)
                 {
-                    int spicelevel = SpiceLevelAtSector(j, i2);
+                    int spicelevel = SpiceLevelAtSector(cx, cy);
                     if (spicelevel > 0)
                     {
                         // Above range 3 the first cell found row by row is taken. Smaller ranges
                         // pick the highest level, and ties keep the first found.
                         if (range > 3)
                         {
-                            Unit.tx[i] = j;
-                            Unit.ty[i] = i2;
+                            Unit.tx[i] = cx;
+                            Unit.ty[i] = cy;
                             Navigation.Find(i, Unit.mapx[i], Unit.mapy[i], Unit.tx[i], Unit.ty[i], 2500);
                             return true;
                         }
@@ -85,8 +85,8 @@ public class Harvester : MonoBehaviour
                             if (spicelevel > maxspicelevel)
                             {
                                 maxspicelevel = spicelevel;
-                                Unit.tx[i] = j;
-                                Unit.ty[i] = i2;
+                                Unit.tx[i] = cx;
+                                Unit.ty[i] = cy;
                             }
                         }
                     }

@@ -278,7 +278,7 @@ public class Unit : MonoBehaviour
 				// reached: leave the old cell
 				x[i] = nx[i];
 				y[i] = ny[i];
-				if (Navigation.map[mapx[i], mapy[i]] == i) Navigation.map[mapx[i], mapy[i]] = -1;
+				if (Navigation.map[mapx[i], mapy[i]] == i) Navigation.map[mapx[i], mapy[i]] = Navigation.freesector;
 				mapx[i] = nx[i];
 				mapy[i] = ny[i];
 				mov[i] = false;
